@@ -1,5 +1,4 @@
-// The engine's part for the scripts in src/: builds the scene in code, reads each line of input from
-// standard input, runs its frames and the drawing pass, and prints each object in the scene.
+// The engine's part: builds the scene, then runs each line of standard input and prints the scene.
 using System;
 using System.Globalization;
 using System.Linq;

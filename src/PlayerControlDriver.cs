@@ -20,6 +20,8 @@ public class PlayerControlDriver : MonoBehaviour {
 	private string lastInput;
 	private OVRCameraController occ;
 	private GameObject display;
+	private bool firePressed;
+	private bool displayPressed;
 	
 	public float linerAcceleration = 9.8f;
 	
@@ -32,6 +34,9 @@ public class PlayerControlDriver : MonoBehaviour {
 	}
 
 	private void Update() {
+		// Presses are kept for the next physics step.
+		firePressed |= Input.GetButtonDown("Fire1");
+		displayPressed |= Input.GetButtonDown("Display");
 		// Rで視差広がる、Fで狭まる
 		var ipd = 0.0f;
 		if (Input.GetKey(KeyCode.R)) {
@@ -130,15 +135,16 @@ public class PlayerControlDriver : MonoBehaviour {
 		var pAcc = pitchSpeed + Input.GetAxis("Pitch") * 90.0f;
 		// Yaw, roll and pitch apply in turn, each on the rotation the previous one produced.
 		var yAxis = Quaternion.AngleAxis(yAcc * Time.deltaTime, this.transform.up);
-		this.transform.rotation = this.transform.rotation * yAxis;
+		this.transform.rotation = yAxis * this.transform.rotation;
 		var rAxis = Quaternion.AngleAxis(rAcc2 * Time.deltaTime, this.transform.forward);
-		this.transform.rotation = this.transform.rotation * rAxis;
+		this.transform.rotation = rAxis * this.transform.rotation;
 		var pAxis = Quaternion.AngleAxis(pAcc * Time.deltaTime, this.transform.right);
-		this.transform.rotation = this.transform.rotation * pAxis;
+		this.transform.rotation = pAxis * this.transform.rotation;
 		lastInput += string.Format(",y{0:F2},r{1:F2},p{2:F2}", yAcc, rAcc2, pAcc);
 		
 		// 射撃を受けて、前方に弾丸を発射します。
-		if (Input.GetButtonDown("Fire1")) {
+		if (firePressed) {
+			firePressed = false;
 			var shootPoint = GameObject.Find("CameraRight");
 			var fireInstance = Instantiate(
 				fireItem,
@@ -149,7 +155,8 @@ public class PlayerControlDriver : MonoBehaviour {
 		}
 
 		// Display入力を受けて、ディスプレイ表示を切り替えます。
-		if (Input.GetButtonDown("Display")) {
+		if (displayPressed) {
+			displayPressed = false;
 			display.SetActive(!display.activeSelf);
 		}
 

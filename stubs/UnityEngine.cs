@@ -247,13 +247,15 @@ public static class Engine {
     public static readonly List<GameObject> objects = new List<GameObject>();
     static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
 
-    public static void Frame() {
+    public static void Frame(int physicsSteps = 1) {
         Send("Start");
-        Send("FixedUpdate");
-        foreach (var body in objects.Where(g => g.activeInHierarchy).Select(g => g.rigidbody).Where(b => b != null).ToList()) {
-            body.velocity += body.acceleration * Time.deltaTime;
-            body.acceleration = Vector3.zero;
-            body.position += body.velocity * Time.deltaTime;
+        for (var i = 0; i < physicsSteps; i++) {
+            Send("FixedUpdate");
+            foreach (var body in objects.Where(g => g.activeInHierarchy).Select(g => g.rigidbody).Where(b => b != null).ToList()) {
+                body.velocity += body.acceleration * Time.deltaTime;
+                body.acceleration = Vector3.zero;
+                body.position += body.velocity * Time.deltaTime;
+            }
         }
         Send("Update");
         Send("LateUpdate");

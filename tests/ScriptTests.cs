@@ -44,12 +44,15 @@ public class ScriptTests {
     }
 
     [Theory]
-    [InlineData("Yaw=1", 0, 45, 0)]
-    [InlineData("Pitch=1", 45, 0, 0)]
-    [InlineData("Roll=1", 0, 0, 45)]
-    public void TurnsAt90DegreesASecondPerUnit(string axis, float x, float y, float z) {
+    [InlineData("Yaw=1", 0, 0, 45, 0)]
+    [InlineData("Pitch=1", 0, 45, 0, 0)]
+    [InlineData("Roll=1", 0, 0, 0, 45)]
+    [InlineData("Roll=1", 90, 0, 90, 45)]
+    public void TurnsAt90DegreesASecondPerUnitAboutItsOwnAxes(string axis, float yaw, float x, float y, float z) {
+        Player.transform.rotation = Quaternion.Euler(0, yaw, 0);
         Program.Run("25 " + axis);
-        Near(new Vector3(x, y, z), Player.transform.rotation.eulerAngles, 1e-2f);
+        var v = new Vector3(1, 2, 3);
+        Near(Quaternion.Euler(x, y, z) * v, Player.transform.rotation * v, 1e-3f);
     }
 
     [Fact]
@@ -81,7 +84,7 @@ public class ScriptTests {
     [Fact]
     public void Fire1LaunchesABulletThatFallsTowardThePlanet() {
         Program.Run("3 Vertical=1");
-        Program.Run("Fire1");
+        Program.Run("2 Fire1");
         var bullet = GameObject.Find("Bullet(Clone)");
         var v = Player.rigidbody.velocity;
         Near(v * 2, bullet.rigidbody.velocity);
@@ -93,14 +96,23 @@ public class ScriptTests {
     }
 
     [Fact]
+    public void Fire1FiresOnceWhateverThePhysicsStepsInItsFrame() {
+        Input.buttonsDown.Add("Fire1");
+        Engine.Frame(0);
+        Input.buttonsDown.Clear();
+        Engine.Frame(2);
+        Assert.Single(Engine.objects, g => g.name == "Bullet(Clone)");
+    }
+
+    [Fact]
     public void DisplayHidesAndShowsThePlane() {
         Program.Run("Vertical=1");
-        var shown = Text("ControllerDisplay");
         Program.Run("Display");
+        var shown = Text("ControllerDisplay");
         Program.Run("Vertical=0.5");
         Assert.False(Plane.gameObject.activeSelf);
         Assert.Equal(shown, Text("ControllerDisplay"));
-        Program.Run("Display Vertical=0.5");
+        Program.Run("2 Display Vertical=0.5");
         Assert.True(Plane.gameObject.activeSelf);
         Assert.Equal("F15.00,R0.00,U0.00,y0.00,r0.00,p0.00", Text("ControllerDisplay"));
     }
