@@ -106,7 +106,6 @@ public class ScriptTests {
 
     [Fact]
     public void DisplayHidesAndShowsThePlane() {
-        Program.Run("Vertical=1");
         Program.Run("Display");
         var shown = Text("ControllerDisplay");
         Program.Run("Vertical=0.5");
