@@ -11,7 +11,7 @@ public class LeapMotionReader : MonoBehaviour {
 	void Start () {
         hands = this.GetComponentInChildren<LeapUnityHandController>();
         Debug.Log(hands);
-        player = (GameObject.Find("Player")).GetComponent<PlayerControlDriver>();
+        player = GameObject.Find("Player").GetComponent<PlayerControlDriver>();
         Debug.Log(player);
 	}
 	
@@ -74,9 +74,7 @@ public class LeapMotionReader : MonoBehaviour {
             player.PitchSpeed = (ang.x + 30) * 3;
             player.YawSpeed = ang.y * 3;
 
-            float posZ = middle.z;
-
-            player.ForwardSpeed = posZ * 20;
+            player.ForwardSpeed = middle.z * 20;
             player.RightSpeed = middle.x * 20;
         }
     }
