@@ -24,9 +24,9 @@ public class HorizontalStabilizer : MonoBehaviour {
 		if ( gravityTarget == null) {
 			return;
 		}
-		Vector3 j = lastPosition - gravityTarget.transform.position;
-		Vector3 l = rigidbody.position - gravityTarget.transform.position;
-		Quaternion rot = Quaternion.FromToRotation(j, l);
+		Vector3 lastOffset = lastPosition - gravityTarget.transform.position;
+		Vector3 offset = rigidbody.position - gravityTarget.transform.position;
+		Quaternion rot = Quaternion.FromToRotation(lastOffset, offset);
 		float ang;
 		Vector3 axis;
 		rot.ToAngleAxis(out ang, out axis );
@@ -37,7 +37,7 @@ public class HorizontalStabilizer : MonoBehaviour {
 		if( ang > 5.0f ) {
 			unitRotation = rot;
 			unitTime = Time.time - lastPositionTime;
-			Debug.Log("HorizontalStabilizer:" + j + l + rot + "deg" + ang + "time" + unitTime);
+			Debug.Log("HorizontalStabilizer:" + lastOffset + offset + rot + "deg" + ang + "time" + unitTime);
 			lastPosition = rigidbody.position;
 			lastPositionTime = Time.time;
 		}
