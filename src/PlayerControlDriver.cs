@@ -111,7 +111,7 @@ public class PlayerControlDriver : MonoBehaviour {
 
 		// 重力源からの距離を保つ軌道に沿うよう速度を補正します。
 		if (rigidbody.velocity.magnitude > 0.1f) {
-			var r = (this.transform.position - gravityTarget.transform.position);
+			var r = this.transform.position - gravityTarget.transform.position;
 			var v = rigidbody.velocity * Time.deltaTime;
 			var dr = r.magnitude;
 			var dv = v.magnitude;
@@ -131,16 +131,16 @@ public class PlayerControlDriver : MonoBehaviour {
 
 		// ヨー、ロール、ピッチ操作を受けて回頭します。
 		var yAcc = yawSpeed + Input.GetAxis("Yaw") * 90.0f;
-		var rAcc2 = rollSpeed + Input.GetAxis("Roll") * 90.0f;
+		var rollAcc = rollSpeed + Input.GetAxis("Roll") * 90.0f;
 		var pAcc = pitchSpeed + Input.GetAxis("Pitch") * 90.0f;
 		// Yaw, roll and pitch apply in turn, each on the rotation the previous one produced.
 		var yAxis = Quaternion.AngleAxis(yAcc * Time.deltaTime, this.transform.up);
 		this.transform.rotation = yAxis * this.transform.rotation;
-		var rAxis = Quaternion.AngleAxis(rAcc2 * Time.deltaTime, this.transform.forward);
+		var rAxis = Quaternion.AngleAxis(rollAcc * Time.deltaTime, this.transform.forward);
 		this.transform.rotation = rAxis * this.transform.rotation;
 		var pAxis = Quaternion.AngleAxis(pAcc * Time.deltaTime, this.transform.right);
 		this.transform.rotation = pAxis * this.transform.rotation;
-		lastInput += string.Format(",y{0:F2},r{1:F2},p{2:F2}", yAcc, rAcc2, pAcc);
+		lastInput += string.Format(",y{0:F2},r{1:F2},p{2:F2}", yAcc, rollAcc, pAcc);
 		
 		// 射撃を受けて、前方に弾丸を発射します。
 		if (firePressed) {
