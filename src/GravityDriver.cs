@@ -19,8 +19,8 @@ public class GravityDriver : MonoBehaviour {
             if (! noAcceleration)
             {
                 // The pull has a fixed size at any distance, and Acceleration mode ignores mass.
-                Vector3 acc = (gravityTarget.transform.position - transform.position).normalized;
-                this.rigidbody.AddForce(acc * acceleration, ForceMode.Acceleration);
+                Vector3 direction = (gravityTarget.transform.position - transform.position).normalized;
+                this.rigidbody.AddForce(direction * acceleration, ForceMode.Acceleration);
             }
             else {
                 Vector3 d = (transform.position - gravityTarget.transform.position).normalized;
